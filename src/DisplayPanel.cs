@@ -254,7 +254,8 @@ namespace Delusion
                             MultiSelectMenu.Items.Clear();
                             foreach (PluginControl multiSelectedPlugin in MultiSelectedPlugins)
                             {
-                                MultiSelectMenu.Items.Add(multiSelectedPlugin.Name + multiSelectedPlugin.Parent.ID);
+                                // Choosing an entry selects that marker.
+                                MultiSelectMenu.Items.Add(multiSelectedPlugin.Name + multiSelectedPlugin.Parent.ID, null, (menuItem, args) => SetActive(multiSelectedPlugin));
                             }
                             MultiSelectMenu.Show(Control.MousePosition);
                         }
@@ -283,8 +284,9 @@ namespace Delusion
             }
             
             // Set after the switch, so any button press starts a drag or rotation on the next
-            // move.
+            // move, and rotation turns from where the button went down.
             IsMouseDown = true;
+            OldMousePosition = Control.MousePosition;
         }
 
     }

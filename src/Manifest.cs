@@ -146,6 +146,8 @@ namespace Delusion
                 if (data.ContainsKey("position")) control.Position = ParseVector(data["position"]);
                 // Stored as radians and held in degrees.
                 if (data.ContainsKey("rotation")) control.Rotation = ParseVector(data["rotation"]).RadiansToDegree();
+                if (data.ContainsKey("cycle")) control.CycleColor = data["cycle"] == "1";
+                if (data.ContainsKey("spin")) control.Spin = ParseVector(data["spin"]);
                 
                 Plugins.Add(control);
             }

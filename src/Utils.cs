@@ -218,12 +218,12 @@ namespace Delusion
             return (byte)(255.0f * input);
         }
 
-        public static byte ToColorByte(string input)
+        public static byte ToColorByte(this string input)
         {
             return ToColorByte(float.Parse(input));
         }
 
-        public static float ToColorFloat(byte input)
+        public static float ToColorFloat(this byte input)
         {
             return input / 255.0f;
         }
@@ -239,7 +239,7 @@ namespace Delusion
             return (System.Math.PI * angle / 180.0);
         }
 
-        public static Vector3D DegreeToRadians(Vector3D vector)
+        public static Vector3D DegreeToRadians(this Vector3D vector)
         {
             vector = new Vector3D(DegreeToRadians(vector.X), DegreeToRadians(vector.Y), DegreeToRadians(vector.Z));
             return vector;
@@ -251,7 +251,7 @@ namespace Delusion
             return (angle * 180.0 / System.Math.PI);
         }
 
-        public static Vector3D RadiansToDegree(Vector3D vector)
+        public static Vector3D RadiansToDegree(this Vector3D vector)
         {
             vector = new Vector3D(RadiansToDegree(vector.X), RadiansToDegree(vector.Y), RadiansToDegree(vector.Z));
             return vector;

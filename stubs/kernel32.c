@@ -1,0 +1,14 @@
+/* Stand-in for the kernel32.dll entry points that NativeMethods calls, for Mono on Linux:
+   LoadLibrary and GetProcAddress on top of dlopen and dlsym. Built into libkernel32.so beside
+   Delusion.exe; App.config maps kernel32.dll to it. */
+#include <dlfcn.h>
+
+void *LoadLibrary(const char *path)
+{
+    return dlopen(path, RTLD_NOW);
+}
+
+void *GetProcAddress(void *module, const char *name)
+{
+    return dlsym(module, name);
+}

@@ -1,0 +1,16 @@
+/* Stand-in for a visualisation plugin library: exports Plugin(), which returns a pointer to its
+   static PluginAttributes. Built once per plugin with PLUGIN_NAME, PLUGIN_VERSION and
+   PLUGIN_DESCRIPTION set (see src/Delusion.csproj). */
+typedef struct
+{
+    const char *Name;
+    const char *Version;
+    const char *Description;
+} PluginAttributes;
+
+static PluginAttributes attributes = { PLUGIN_NAME, PLUGIN_VERSION, PLUGIN_DESCRIPTION };
+
+PluginAttributes *Plugin(void)
+{
+    return &attributes;
+}
