@@ -100,8 +100,11 @@ namespace Delusion
             const int divisions = 2;
             for (var i = 1; i < divisions; i++)
             {
-                e.Graphics.DrawLine(new Pen(color), i*(Size.Width/divisions), 0, i*(Size.Width/divisions), Size.Height);
-                e.Graphics.DrawLine(new Pen(color), 0, i*(Size.Height/divisions), Size.Width, i*(Size.Height/divisions));
+                using (var pen = new Pen(color))
+                {
+                    e.Graphics.DrawLine(pen, i*(Size.Width/divisions), 0, i*(Size.Width/divisions), Size.Height);
+                    e.Graphics.DrawLine(pen, 0, i*(Size.Height/divisions), Size.Width, i*(Size.Height/divisions));
+                }
             }
 
             foreach (PluginControl o in Plugins)

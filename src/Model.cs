@@ -119,14 +119,14 @@ namespace Delusion
                     // the selected marker.
                     if (IsSelected)
                     {
-                        graphics.DrawLine(new Pen(Color.FromArgb(40, color), 5f), new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
-                        graphics.DrawLine(new Pen(Color.FromArgb(20, color), 10f), new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
-                        graphics.DrawLine(new Pen(Color.FromArgb(10, color), 20f), new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
-                        graphics.DrawLine(new Pen(Color.FromArgb(5, color), 40f), new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
+                        using (var pen = new Pen(Color.FromArgb(40, color), 5f)) graphics.DrawLine(pen, new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
+                        using (var pen = new Pen(Color.FromArgb(20, color), 10f)) graphics.DrawLine(pen, new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
+                        using (var pen = new Pen(Color.FromArgb(10, color), 20f)) graphics.DrawLine(pen, new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
+                        using (var pen = new Pen(Color.FromArgb(5, color), 40f)) graphics.DrawLine(pen, new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
                         
                     }
 
-                    graphics.DrawLine(new Pen(color, 1.8f), new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
+                    using (var pen = new Pen(color, 1.8f)) graphics.DrawLine(pen, new PointF(p1.X + Offset.X, p1.Y + Offset.Y), new PointF(p2.X + Offset.X, p2.Y + Offset.Y));
                 }
 
             }
@@ -149,7 +149,7 @@ namespace Delusion
                     points[j] = new PointF(p.X + Offset.X, p.Y + Offset.Y);
                 }
 
-                graphics.FillPolygon(new SolidBrush(Color.FromArgb(150, Color)), points);
+                using (var brush = new SolidBrush(Color.FromArgb(150, Color))) graphics.FillPolygon(brush, points);
             }
         }
         

@@ -92,7 +92,7 @@ namespace Delusion
                 {
                     brush = Brushes.White;
                 }
-                graphics.DrawString(Name + "\n" + "Position: " + Position.X + ", " + Position.Y + ", " + Position.Z + "\n" + "Rotation: " + Rotation.X + ", " + Rotation.Y + ", " + Rotation.Z, new Font(FontFamily.GenericSansSerif, 12, FontStyle.Regular), brush, labelOffset);
+                using (var font = new Font(FontFamily.GenericSansSerif, 12, FontStyle.Regular)) graphics.DrawString(Name + "\n" + "Position: " + Position.X + ", " + Position.Y + ", " + Position.Z + "\n" + "Rotation: " + Rotation.X + ", " + Rotation.Y + ", " + Rotation.Z, font, brush, labelOffset);
 
                 // Returning here skips the unselected outline below, so a selected model is drawn
                 // only once per frame.

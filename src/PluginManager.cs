@@ -43,13 +43,16 @@ namespace Delusion
                 }
                 // When the export is missing, GetProcAddress returns zero and
                 // GetDelegateForFunctionPointer throws ArgumentNullException. GetMethod turns that
-                // into null, and the library is skipped.
+                // into null, and the library is freed and skipped.
                 GetInModulePtr function = GetMethod(phMod, typeof(GetInModulePtr), "Plugin") as GetInModulePtr;
-                if (function == null) continue;
+                if (function == null)
+                {
+                    NativeMethods.FreeLibrary(phMod);
+                    continue;
+                }
 
                 IntPtr moduleFunction = function();
                 var attributes = (PluginAttributes) Marshal.PtrToStructure(moduleFunction, typeof (PluginAttributes));
-                Marshal.StructureToPtr(attributes, moduleFunction, false);
 
                 // The ID is the position in Plugins, so IDs run 0, 1, 2 in load order.
                 var plugin = new Plugin(Plugins.Count, attributes.Name)

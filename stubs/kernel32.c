@@ -1,6 +1,6 @@
 /* Stand-in for the kernel32.dll entry points that NativeMethods calls, for Mono on Linux:
-   LoadLibrary and GetProcAddress on top of dlopen and dlsym. Built into libkernel32.so beside
-   Delusion.exe; App.config maps kernel32.dll to it. */
+   LoadLibrary, GetProcAddress and FreeLibrary on top of dlopen, dlsym and dlclose. Built into
+   libkernel32.so beside Delusion.exe; App.config maps kernel32.dll to it. */
 #include <dlfcn.h>
 
 void *LoadLibrary(const char *path)
@@ -11,4 +11,9 @@ void *LoadLibrary(const char *path)
 void *GetProcAddress(void *module, const char *name)
 {
     return dlsym(module, name);
+}
+
+int FreeLibrary(void *module)
+{
+    return dlclose(module) == 0;
 }

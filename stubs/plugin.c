@@ -1,5 +1,5 @@
 /* Stand-in for a visualisation plugin library: exports Plugin(), which returns a pointer to its
-   static PluginAttributes. Built once per plugin with PLUGIN_NAME, PLUGIN_VERSION and
+   static, read-only PluginAttributes. Built once per plugin with PLUGIN_NAME, PLUGIN_VERSION and
    PLUGIN_DESCRIPTION set (see src/Delusion.csproj). */
 typedef struct
 {
@@ -8,9 +8,9 @@ typedef struct
     const char *Description;
 } PluginAttributes;
 
-static PluginAttributes attributes = { PLUGIN_NAME, PLUGIN_VERSION, PLUGIN_DESCRIPTION };
+static const PluginAttributes attributes = { PLUGIN_NAME, PLUGIN_VERSION, PLUGIN_DESCRIPTION };
 
-PluginAttributes *Plugin(void)
+const PluginAttributes *Plugin(void)
 {
     return &attributes;
 }

@@ -20,6 +20,7 @@ namespace Delusion.Tests
         [Fact]
         public void LoadGivesEachLibraryItsAttributesAndAnIdInLoadOrder()
         {
+            // The stand-ins' attributes are read-only, so a load that wrote to them would crash.
             PluginManager pluginManager = LoadStandIns();
             // A library without the "Plugin" export is skipped.
             pluginManager.Load("libm.so.6");
