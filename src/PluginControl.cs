@@ -39,7 +39,7 @@ namespace Delusion
             Point3D centerOfModel = Model.GetCenter();
             // Inverse of the 800 / (Z - 450) projection used for drawing, so a panel pixel maps
             // back onto the model's own depth plane before the distance test.
-            Point3D point = new Point3D(location.X / (800.0 / (Position.Z - 450.0)), location.Y / (800.0 / (Position.Z - 450.0)), Position.Z);
+            Point3D point = new Point3D(location.X / (DisplayPanel.CameraPerspective / (Position.Z + DisplayPanel.CameraZPosition)), location.Y / (DisplayPanel.CameraPerspective / (Position.Z + DisplayPanel.CameraZPosition)), Position.Z);
             Point3D modelPosition = new Point3D(Position.X + centerOfModel.X, Position.Y + centerOfModel.Y, Position.Z + centerOfModel.Z);
             // The hit radius is 40 world units at the model's depth, so the on-screen area that
             // selects it changes with Z.
@@ -53,7 +53,7 @@ namespace Delusion
         {
             // Only X and Y change; Z is kept, and the same inverse projection as InBounds places
             // the model under the pointer at its current depth.
-            Position = new Vector3D(location.X / (800.0 / (Position.Z - 450.0)), location.Y / (800.0 / (Position.Z - 450.0)), Position.Z);
+            Position = new Vector3D(location.X / (DisplayPanel.CameraPerspective / (Position.Z + DisplayPanel.CameraZPosition)), location.Y / (DisplayPanel.CameraPerspective / (Position.Z + DisplayPanel.CameraZPosition)), Position.Z);
         }
         public void Draw(Graphics graphics)
         {

@@ -273,38 +273,38 @@ namespace Delusion
         {
             // Moves the point onto the camera's depth; To2D and To2DF divide by the resulting Z,
             // so a model with Z = 450 leads to a division by zero.
-            return new Vector3D(vector.X, vector.Y, vector.Z - 450);
+            return new Vector3D(vector.X, vector.Y, vector.Z + DisplayPanel.CameraZPosition);
         }
 
         public static Point3D PositionWithCameraZ(Point3D point)
         {
-            return new Point3D(point.X, point.Y, point.Z - 450);
+            return new Point3D(point.X, point.Y, point.Z + DisplayPanel.CameraZPosition);
         }
         public static PointF To2DF(Point3D point)
         {
             // Perspective projection with a focal factor of 800, e.g. (100, 50, 400) maps to (200,
             // 100).
-            return new PointF((float)(point.X * 800 / point.Z), (float)(point.Y * 800 / point.Z));
+            return new PointF((float)(point.X * DisplayPanel.CameraPerspective / point.Z), (float)(point.Y * DisplayPanel.CameraPerspective / point.Z));
         }
 
         public static PointF To2DF(Vector3D vector)
         {
-            return new PointF((float)(vector.X * 800 / vector.Z), (float)(vector.Y * 800 / vector.Z));
+            return new PointF((float)(vector.X * DisplayPanel.CameraPerspective / vector.Z), (float)(vector.Y * DisplayPanel.CameraPerspective / vector.Z));
         }
 
         public static Point To2D(Point3D point)
         {
-            return new Point((int)(point.X * 800 / point.Z), (int)(point.Y * 800 / point.Z));
+            return new Point((int)(point.X * DisplayPanel.CameraPerspective / point.Z), (int)(point.Y * DisplayPanel.CameraPerspective / point.Z));
         }
         public static Point To2D(Vector3D vector)
         {
-            return new Point((int)((float)vector.X * 800f / (float)vector.Z), (int)((float)vector.Y * 800f / (float)vector.Z));
+            return new Point((int)((float)vector.X * DisplayPanel.CameraPerspective / (float)vector.Z), (int)((float)vector.Y * DisplayPanel.CameraPerspective / (float)vector.Z));
         }
         public static Point3D To3D(Point vector)
         {
             // Places a 2D point on the camera plane Z = -450 scaled by -9/16, which flips its
             // sign, so (160, 90) becomes (-90, -50.625).
-            return new Point3D(vector.X / (-16.0f / 9.0f), vector.Y / (-16.0f / 9.0f), -450);
+            return new Point3D(vector.X / (-16.0f / 9.0f), vector.Y / (-16.0f / 9.0f), DisplayPanel.CameraZPosition);
         }
     }
 }
