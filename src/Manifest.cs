@@ -273,8 +273,8 @@ namespace Delusion
         private Color ParseColor(string color)
         {
             string[] colorChannels = color.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-            return Color.FromArgb((int)colorChannels[3].ToColorByte(), (int)colorChannels[0].ToColorByte(),
-                                    (int)colorChannels[1].ToColorByte(), (int)colorChannels[2].ToColorByte());
+            return Color.FromArgb(colorChannels[3].ToColorByte(), colorChannels[0].ToColorByte(),
+                                    colorChannels[1].ToColorByte(), colorChannels[2].ToColorByte());
         }
 
         private Vector3D ParseVector(string vector)

@@ -95,10 +95,9 @@ namespace Delusion
             matrix.Rotate(new Quaternion(new Vector3D(0, 1, 0), Rotation.Y));
             matrix.Rotate(new Quaternion(new Vector3D(0, 0, 1), Rotation.Z));
             matrix.Scale(Scale);
-            Vector3D v = Position;
             // The camera offset of -450 on Z places the model in front of the projection used by
             // Utils.To2DF.
-            var translation = new Vector3D(v.X, Position.Y, Position.Z + DisplayPanel.CameraZPosition);
+            var translation = new Vector3D(Position.X, Position.Y, Position.Z + DisplayPanel.CameraZPosition);
             matrix.Translate(translation);
             matrix.Transform(vertices);
 

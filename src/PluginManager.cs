@@ -83,8 +83,7 @@ namespace Delusion
             IntPtr address = NativeMethods.GetProcAddress(pDll, methodName);
             try
             {
-                object functionPointer = Marshal.GetDelegateForFunctionPointer(address, type);
-                return functionPointer;
+                return Marshal.GetDelegateForFunctionPointer(address, type);
             }
             catch (ArgumentNullException)
             {

@@ -241,8 +241,7 @@ namespace Delusion
 
         public static Vector3D DegreeToRadians(this Vector3D vector)
         {
-            vector = new Vector3D(DegreeToRadians(vector.X), DegreeToRadians(vector.Y), DegreeToRadians(vector.Z));
-            return vector;
+            return new Vector3D(DegreeToRadians(vector.X), DegreeToRadians(vector.Y), DegreeToRadians(vector.Z));
         }
 
         public static double RadiansToDegree(double angle)
@@ -253,8 +252,7 @@ namespace Delusion
 
         public static Vector3D RadiansToDegree(this Vector3D vector)
         {
-            vector = new Vector3D(RadiansToDegree(vector.X), RadiansToDegree(vector.Y), RadiansToDegree(vector.Z));
-            return vector;
+            return new Vector3D(RadiansToDegree(vector.X), RadiansToDegree(vector.Y), RadiansToDegree(vector.Z));
         }
 
         public static int RandomInt(int seed, int multiplier)
