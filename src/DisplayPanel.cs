@@ -107,9 +107,9 @@ namespace Delusion
                 }
             }
 
-            foreach (PluginControl o in Plugins)
+            foreach (PluginControl plugin in Plugins)
             {
-                o.Draw(e.Graphics);
+                plugin.Draw(e.Graphics);
             }
         }
 
@@ -177,7 +177,7 @@ namespace Delusion
                         {
                             Active.Rotation = new Vector3D(Active.Rotation.X, Active.Rotation.Y, Active.Rotation.Z + (Control.MousePosition.X - OldMousePosition.X));
                         }
-                        Active.Rotation = Utils.Clamp(Active.Rotation, 0, 360);
+                        Active.Rotation = Utils.Wrap(Active.Rotation, 0, 360);
                         Dragging(this, new EventArgs());
                         OldMousePosition = Control.MousePosition;
                     }

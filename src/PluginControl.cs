@@ -64,7 +64,7 @@ namespace Delusion
             Rotation += Spin;
             // Each axis wraps rather than stops: a value past 360 resets to 0 and one below 0
             // jumps to 360.
-            Rotation = Utils.Clamp(Rotation, 0, 360);
+            Rotation = Utils.Wrap(Rotation, 0, 360);
             // Any axis within 3 units of zero snaps to exactly zero, e.g. X = 2.5 becomes 0, and X
             // = 3 is left as is.
             Position = Utils.Snap(Position, 0, 3.0);

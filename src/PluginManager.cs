@@ -51,8 +51,8 @@ namespace Delusion
                     continue;
                 }
 
-                IntPtr moduleFunction = function();
-                var attributes = (PluginAttributes) Marshal.PtrToStructure(moduleFunction, typeof (PluginAttributes));
+                IntPtr attributesPointer = function();
+                var attributes = (PluginAttributes) Marshal.PtrToStructure(attributesPointer, typeof (PluginAttributes));
 
                 // The ID is the position in Plugins, so IDs run 0, 1, 2 in load order.
                 var plugin = new Plugin(Plugins.Count, attributes.Name)

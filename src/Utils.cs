@@ -28,10 +28,10 @@ namespace Delusion
         }
 
         /// <summary>
-        /// Wraps each component around the range instead of clamping it; the result is a wrap, not
-        /// a modulo, so 370 becomes the lower bound, not 10.
+        /// Wraps each component around the range; the result is a wrap, not a modulo, so 370 becomes
+        /// the lower bound, not 10.
         /// </summary>
-        public static Vector3D Clamp(Vector3D vector, double lowerRange, double upperRange)
+        public static Vector3D Wrap(Vector3D vector, double lowerRange, double upperRange)
         {
             if (vector.X > upperRange)
             {
@@ -298,11 +298,11 @@ namespace Delusion
         {
             return new Point((int)((float)vector.X * DisplayPanel.CameraPerspective / (float)vector.Z), (int)((float)vector.Y * DisplayPanel.CameraPerspective / (float)vector.Z));
         }
-        public static Point3D To3D(Point vector)
+        public static Point3D To3D(Point point)
         {
             // Places a 2D point on the camera plane Z = -450 scaled by -9/16, which flips its
             // sign, so (160, 90) becomes (-90, -50.625).
-            return new Point3D(vector.X / (-16.0f / 9.0f), vector.Y / (-16.0f / 9.0f), DisplayPanel.CameraZPosition);
+            return new Point3D(point.X / (-16.0f / 9.0f), point.Y / (-16.0f / 9.0f), DisplayPanel.CameraZPosition);
         }
     }
 }

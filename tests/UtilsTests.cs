@@ -9,8 +9,8 @@ namespace Delusion.Tests
         [Fact]
         public void RulesOfRotationSnappingContrastAndProjection()
         {
-            // Clamp wraps each axis to the other end of the range.
-            Assert.Equal(new Vector3D(0, 360, 90), Utils.Clamp(new Vector3D(370, -5, 90), 0, 360));
+            // Wrap turns each axis to the other end of the range.
+            Assert.Equal(new Vector3D(0, 360, 90), Utils.Wrap(new Vector3D(370, -5, 90), 0, 360));
             // Snap sets components strictly within the distance of the axis to it.
             Assert.Equal(new Vector3D(0, 3, -3), Utils.Snap(new Vector3D(2.5, 3, -3), 0, 3));
             Assert.True(Utils.IsDark(Color.FromArgb(127, 127, 127)));
